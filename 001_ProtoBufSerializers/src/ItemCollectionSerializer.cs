@@ -97,12 +97,12 @@ namespace ProtoBuf.Serializers
         {
             {
             int value = instance.Key;
-                global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+                global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
                 global::ProtoBuf.ProtoWriter.WriteInt32(value, dest);
             }
             {
                 bool value = instance.Value;
-                global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+                global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
                 global::ProtoBuf.ProtoWriter.WriteBoolean(value, dest);
             }
         }
@@ -138,7 +138,7 @@ namespace ProtoBuf.Serializers
         {
             return global::System.Array.IndexOf(knownTypes, type);
         }
-        protected internal override void Serialize(int key, object value, global::ProtoBuf.ProtoWriter dest)
+        protected override void Serialize(int key, object value, global::ProtoBuf.ProtoWriter dest)
         {
             switch (key)
             {
@@ -150,7 +150,7 @@ namespace ProtoBuf.Serializers
                     break;
             }
         }
-        protected internal override object Deserialize(int key, object value, global::ProtoBuf.ProtoReader source)
+        protected override object Deserialize(int key, object value, global::ProtoBuf.ProtoReader source)
         {
             switch (key)
             {

@@ -586,7 +586,7 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
     /// key comes from GetKeyImpl, so case numbers must match the array order. An unlisted key falls
     /// through and writes nothing.
     /// </summary>
-    protected internal override void Serialize(int key, object value, ProtoWriter dest) {
+    protected override void Serialize(int key, object value, ProtoWriter dest) {
         #pragma warning disable 168
         switch (key) {
             case 0:
@@ -612,7 +612,7 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
     /// value is the instance to merge into, or null to create one. The cast throws if it is not the
     /// type for that key.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, ProtoReader source) {
+    protected override object Deserialize(int key, object value, ProtoReader source) {
         #pragma warning disable 168
         switch (key) {
             case 0:
