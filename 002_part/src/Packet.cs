@@ -1,9 +1,27 @@
 using System.Collections.Generic;
+using System.IO;
+using ExitGames.Client.Photon;
 
 /// <summary>
 /// Network messages between the two players. PacketSerializer writes and reads these fields.
 /// </summary>
 public class Packet {
+
+    /// <summary>
+    /// Lets Photon send the packet types as custom types, as the bytes PacketSerializer makes.
+    /// </summary>
+    public static void Regist() {
+        PacketSerializer serializer = new PacketSerializer();
+        System.Type[] types = { typeof(CreatePlayer), typeof(Monster), typeof(Monsters), typeof(Object), typeof(MonsterTakenDamage) };
+        for (int i = 0; i < types.Length; i++) {
+            System.Type type = types[i];
+            PhotonPeer.RegisterType(type, (byte)('A' + i), obj => {
+                MemoryStream stream = new MemoryStream();
+                serializer.Serialize(stream, obj);
+                return stream.ToArray();
+            }, bytes => serializer.Deserialize(new MemoryStream(bytes), null, type));
+        }
+    }
 
     public class CreatePlayer {
         public int Level;

@@ -420,8 +420,8 @@ public class GameMap : MonoBehaviour
                 }
             }
 
-            // Spawning halts while the player is dead.
-            while (Pause || Player.HP <= 0)
+            // Spawning halts while the player is dead or not yet created.
+            while (Pause || Player == null || Player.HP <= 0)
             {
                 yield return null;
             }            

@@ -45,6 +45,7 @@ public class Init : MonoBehaviour
         LevelManager.LoadRequire();
         LevelManager.Load();
         ItemCollection.Load();
+        Packet.Regist();
     }
 
     IEnumerator coNetwork()

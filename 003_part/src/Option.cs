@@ -1,0 +1,9 @@
+/// <summary>
+/// Option values of items and effects. The data tables' option columns follow this order.
+/// </summary>
+public enum Option
+{
+    Bullets,
+    Velocity,
+    HitTickTime,
+}
