@@ -100,15 +100,7 @@ public static class Scenes
     {
         PhotonNetwork.SetOfflineRoom(2, 1, true);
         Root();
-        Engine.Spawn(() =>
-        {
-            GameObject network = new GameObject("GameMapNetwork");
-            PhotonView view = network.AddComponent<PhotonView>();
-            GameMapNetwork map = network.AddComponent<GameMapNetwork>();
-            map.view = view;
-            view.observed = map;
-            return network;
-        });
+        NetworkMap();
         ObjectPool.Obtain("Map_1");
         PlayerBase player = ObjectPool.Obtain(Character.Current.Class.ToString()).GetComponent<PlayerBase>();
         player.linkData(Character.Current);
@@ -123,5 +115,21 @@ public static class Scenes
             if (frame % FramesPerSecond == 0)
                 Console.WriteLine(string.Format("{0,5:0.00}s monsters alive: {1}", Time.time, GameMapNetwork.LeftMonsterCount));
         }
+    }
+
+    /// <summary>
+    /// The GameMapNetwork object, observed by its PhotonView.
+    /// </summary>
+    public static PhotonView NetworkMap()
+    {
+        return Engine.Spawn(() =>
+        {
+            GameObject network = new GameObject("GameMapNetwork");
+            PhotonView view = network.AddComponent<PhotonView>();
+            GameMapNetwork map = network.AddComponent<GameMapNetwork>();
+            map.view = view;
+            view.observed = map;
+            return network;
+        }).GetComponent<PhotonView>();
     }
 }

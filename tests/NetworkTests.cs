@@ -8,15 +8,7 @@ public class NetworkTests
     {
         TestScene.Fresh();
         PhotonNetwork.SetOfflineRoom(players, 1, master);
-        PhotonView view = Engine.Spawn(() =>
-        {
-            GameObject go = new GameObject("GameMapNetwork");
-            PhotonView v = go.AddComponent<PhotonView>();
-            GameMapNetwork map = go.AddComponent<GameMapNetwork>();
-            map.view = v;
-            v.observed = map;
-            return go;
-        }).GetComponent<PhotonView>();
+        PhotonView view = Scenes.NetworkMap();
         TestScene.Map();
         return (view, TestScene.Player(0));
     }
