@@ -76,17 +76,19 @@ public class LevelTests
     public void EscapeShowsOptionAndPausesUntilClosed()
     {
         Load("1-1");
-        TestScene.Seconds(1);
+        TestScene.Seconds(5);
         Input.PressKey(KeyCode.Escape);
         Engine.Frame();
         Assert.True(GameMap.Pause && UI.Find<UIOption>().IsPauseWindow);
         float left = GameMap.LeftTime;
+        Unit walker = GameMap.FindMonstersRange(Vector3.zero, 99).First(u => u.GetComponent<Rigidbody2D>().velocity.x != 0);
+        float x = walker.transform.position.x;
         TestScene.Seconds(1);
-        Assert.Equal(left, (float)GameMap.LeftTime);
+        Assert.Equal((left, x), ((float)GameMap.LeftTime, walker.transform.position.x));
         UI.Close<UIOption>();
         Assert.False(GameMap.Pause || UI.IsShow<UIOption>());
         TestScene.Seconds(1);
-        Assert.True(GameMap.LeftTime < left);
+        Assert.True(GameMap.LeftTime < left && walker.transform.position.x != x);
     }
 
     [Fact]
