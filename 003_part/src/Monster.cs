@@ -49,15 +49,15 @@ public class Monster : Unit {
       if (GameMap.Pause) continue;
 
       // The attack lasts until leftAttackDelay runs out. A monster with an attack animation
-      // (CrawlZombie) may end it sooner itself.
-      if (0 < leftAttackDelay) {
+      // (CrawlZombie) may end it sooner itself, and then attacks again at once.
+      if (!state.Attacking && canAttack()) {
+        attack();
+      }
+      else if (0 < leftAttackDelay) {
         leftAttackDelay -= Time.deltaTime;
         if (leftAttackDelay <= 0) {
           state.Attacking = false;
         }
-      }
-      else if (!state.Attacking && canAttack()) {
-        attack();
       }
     }
   }
