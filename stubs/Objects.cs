@@ -191,6 +191,8 @@ namespace UnityEngine {
       set {
         if (on == value) return;
         on = value;
+        // A collider switched off leaves every touch it was in, so it enters again once switched on.
+        if (!value && this is Collider2D) Physics2D.touching.RemoveWhere(k => k.Item1 == GetInstanceID() || k.Item2 == GetInstanceID());
         if (this is MonoBehaviour b && b.woke && gameObject.activeInHierarchy) Engine.Call(b, value ? "OnEnable" : "OnDisable");
       }
     }

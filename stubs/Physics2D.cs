@@ -131,10 +131,12 @@ namespace UnityEngine {
           if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject || bodies[i] != null && bodies[i] == bodies[j]) continue;
           if (!Touch(b.Center - a.Center, a.Half + b.Half, a.Round + b.Round)) continue;
           var key = (a.GetInstanceID(), b.GetInstanceID());
-          now.Add(key);
-          if (touching.Contains(key)) continue;
-          Enter(a, b);
-          Enter(b, a);
+          if (!touching.Contains(key)) {
+            Enter(a, b);
+            Enter(b, a);
+          }
+          // A collider switched off by its enter leaves the touch.
+          if (a.enabled && b.enabled) now.Add(key);
         }
       touching = now;
     }

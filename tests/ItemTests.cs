@@ -63,6 +63,11 @@ public class ItemTests
             TestScene.Seconds(0.1f);
             Assert.Equal(T.Message.InventoryFull, UI.Find<UIMessage>().Text);
             Assert.True(count == Inventory.Count && item.gameObject.activeSelf);
+            // A slot freed with the player still on the item: it is picked up.
+            Inventory.Size++;
+            TestScene.Seconds(0.1f);
+            Assert.Equal(count + 1, Inventory.Count);
+            Assert.False(item.gameObject.activeSelf);
         }
         finally { Inventory.Size = size; }
     }
