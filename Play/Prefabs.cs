@@ -13,7 +13,7 @@ public static class Prefabs
         Resources.RegisterPrefab("Map_2", Map);
         Resources.RegisterPrefab("BlueSlime", () => Monster<Monster>("BlueSlime"));
         Resources.RegisterPrefab("Bat", () => { var bat = Monster<FlyingMonster>("Bat"); bat.GetComponent<FlyingMonster>().flyHeight = 2; return bat; });
-        Resources.RegisterPrefab("CrawlZombie", () => Monster<CrawlZombie>("CrawlZombie"));
+        Resources.RegisterPrefab("CrawlZombie", CrawlZombie);
         Resources.RegisterPrefab("1024", () => Player("1024"));
         Resources.RegisterPrefab("Gold", () => FieldItem<Gold>("Gold"));
         Resources.RegisterPrefab("FieldItem", () => FieldItem<FieldItem>("FieldItem"));
@@ -62,6 +62,16 @@ public static class Prefabs
         body.layer = Layer.MonsterBody;
         body.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1);
         return monster;
+    }
+
+    // The zombie's attack is an animation: a child follows a bone of its skeleton.
+    static GameObject CrawlZombie()
+    {
+        GameObject zombie = Monster<CrawlZombie>("CrawlZombie");
+        GameObject follower = Child(zombie, "BoneFollower", 0, 0.5f);
+        follower.AddComponent<BoneFollower>();
+        follower.AddComponent<BoneFollowerAttack>();
+        return zombie;
     }
 
     public static GameObject Player(string name)

@@ -71,8 +71,25 @@ public class UnitTests
         Assert.InRange(frames, 30, 60);
         Assert.InRange(z.leftAttackDelay, z.stat.AttackSpeed - 0.02f, z.stat.AttackSpeed);
         Assert.True(z.state.Attacking);
+        p.transform.position = z.transform.position;
         for (frames = 0; z.state.Attacking && frames < 200; frames++) Engine.Frame();
         Assert.InRange(z.leftAttackDelay, 0.001f, z.stat.AttackSpeed * 0.5f);
+        // The player in reach: the next jump comes at once, before the full AttackSpeed after landing.
+        Engine.Frame();
+        Assert.Equal((3.5f, true), (V(z).y, z.state.Attacking));
+        Assert.InRange(frames + 1, 0.5f * 60 * z.stat.AttackSpeed, 60 * z.stat.AttackSpeed - 1);
+    }
+
+    [Fact]
+    public void CrawlZombieBoneFollowsRotationOnlyWhileAttacking()
+    {
+        var (p, z) = Scene(Unit.Code.CrawlZombie, 0, 0.8f);
+        p.weapon = null;
+        BoneFollower bone = z.GetComponentInChildren<BoneFollower>();
+        Engine.Frame();
+        Assert.True(z.IsAttacking && bone.followBoneRotation);
+        for (int frames = 0; z.IsAttacking && frames < 300; frames++) Engine.Frame();
+        Assert.False(z.IsAttacking || bone.followBoneRotation);
     }
 
     [Fact]
