@@ -39,6 +39,19 @@ public class NetworkTests
     }
 
     [Fact]
+    public void PlayerFiresAtASharedMonsterInRangeAndReportsItsDamage()
+    {
+        var (view, p) = Scene(2, true);
+        Engine.Frame();
+        Packet.Monster packet = view.GetComponentInChildren<Monster>().view.Packet;
+        float Dealt() => packet.TakenDamage.Where(d => d.PlayerID == PhotonNetwork.player.ID).Sum(d => d.TotalDamage);
+        TestScene.Seconds(3);
+        float dealt = Dealt();
+        TestScene.Seconds(1);
+        Assert.True(0 < dealt && dealt < Dealt(), dealt + " then " + Dealt());
+    }
+
+    [Fact]
     public void NoSpawnWithoutASecondPlayer()
     {
         var (view, p) = Scene(1, true);

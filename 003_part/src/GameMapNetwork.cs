@@ -185,6 +185,15 @@ public class GameMapNetwork : MonoBehaviour {
     return ++_currentID;
   }
 
+  /// <summary>
+  /// The shared monsters' objects, by packet id.
+  /// </summary>
+  public static ICollection<Monster> Monsters {
+    get {
+      return _monsterObjs.Values;
+    }
+  }
+
   public static int LeftMonsterCount {
     get {
       return _monsterPackets.list.Count;

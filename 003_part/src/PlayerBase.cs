@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Linq;
 
 public class PlayerBase : Unit {
   /// <summary>
@@ -66,10 +67,12 @@ public class PlayerBase : Unit {
 
   /// <summary>
   /// Fires the weapon's effect from the weapon at the nearest monster, parallel to the line between
-  /// their feet.
+  /// their feet. In multiplay the monsters are the shared ones GameMapNetwork holds.
   /// </summary>
   private void fire() {
-    Monster target = GameMap.FindMonsterRange<Monster>(transform.position, AttackRange);
+    Monster target = GameMap.mode != GameMap.Mode.Multiplay ? GameMap.FindMonsterRange<Monster>(transform.position, AttackRange)
+      : GameMapNetwork.Monsters.Where(m => 0 < m.HP && transform.position.Distance(m.transform.position) <= AttackRange)
+        .OrderBy(m => transform.position.Distance(m.transform.position)).FirstOrDefault();
     if (target == null) return;
 
     Direction = (target.transform.position.x < transform.position.x) ? UnitPhysics.Left : UnitPhysics.Right;
