@@ -92,6 +92,69 @@ public class LevelTests
     }
 
     [Fact]
+    public void InitCountsPlayTimeWithoutAMenuInFrontAndSetsUpTheInventory()
+    {
+        TestScene.Fresh();
+        foreach (string field in new[] { "_inited", "_networked" })
+            typeof(Init).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        (Inventory.BagSize, Inventory.Size) = (0, 0);
+        new GameObject("Init").AddComponent<Init>();
+        Assert.Equal((25, 75), (Inventory.BagSize, Inventory.Size));
+        int start = DB.PlayTime;
+        TestScene.Seconds(2.5f);
+        Assert.Equal(start + 2, DB.PlayTime);
+        UI.Show<UIOption>();
+        TestScene.Seconds(2);
+        UI.Close<UIOption>();
+        UI.Show<UIMain>();
+        TestScene.Seconds(2);
+        Assert.Equal(start + 2, DB.PlayTime);
+        UI.Close<UIMain>();
+        TestScene.Seconds(1);
+        Assert.Equal(start + 3, DB.PlayTime);
+        DB.PlayTime = start;
+    }
+
+    [Fact]
+    public void ReLoadClearsTheFieldAndStartsTheLevelAgain()
+    {
+        bool? reload = null;
+        System.Action<bool> onLoad = isReload => reload = isReload;
+        Load("1-1");
+        TestScene.Seconds(4);
+        List<Unit> monsters = GameMap.FindMonstersRange(Vector3.zero, 99);
+        List<FieldItemBase> items = Field<FieldItemBase>();
+        Assert.True(GameMap.Wave == 1 && monsters.Count > 0 && items.Count > 0);
+        GameMap.OnCompleteLoad += onLoad;
+        try
+        {
+            GameMap.ReLoad();
+            Engine.Frames(2);
+        }
+        finally { GameMap.OnCompleteLoad -= onLoad; }
+        Assert.True(reload);
+        Assert.DoesNotContain(monsters.Cast<Component>().Concat(items), c => c.gameObject.activeSelf);
+        Assert.Empty(GameMap.FindMonstersRange(Vector3.zero, 99));
+        Assert.Empty(Field<FieldItemBase>());
+        Assert.Equal(1, (int)GameMap.Wave);
+        Assert.InRange((float)GameMap.LeftTime, GameMap.PerfectTime - 0.05f, (float)GameMap.PerfectTime);
+    }
+
+    [Fact]
+    public void MapWallsGroundAndMonsterPlacement()
+    {
+        TestScene.Fresh();
+        MapBase map = TestScene.Map();
+        map.transform.position = new Vector3(1, 0.5f, 0);
+        Assert.Equal((9f, -7f), (map.RightWall, map.LeftWall));
+        Assert.Equal((0.5f, 0f), (map.getGround(3), map.getGround(30)));
+        Monster monster = TestScene.Monster(Unit.Code.BlueSlime, 0);
+        map.onGenerateMonster(monster);
+        Assert.Contains(monster.transform.position.x, new[] { 9f, -7f });
+        Assert.Equal(0.5f, monster.transform.position.y);
+    }
+
+    [Fact]
     public void PlayerDeathShowsGameOverAfterDelay()
     {
         int over = 0;
