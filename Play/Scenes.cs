@@ -113,8 +113,11 @@ public static class Scenes
                 Console.WriteLine(string.Format("{0,5:0.00}s RPC {1}", Time.time, sent.Name));
             printed = PhotonNetwork.Sent.Count;
             if (frame % FramesPerSecond == 0)
-                Console.WriteLine(string.Format("{0,5:0.00}s player HP {1}, gold {2}, shared monsters alive: {3}, monster packets held: {4}", Time.time,
-                    player.HP, Inventory.Gold, GameMapNetwork.Monsters.Count(m => 0 < m.HP), GameMapNetwork.LeftMonsterCount));
+            {
+                Monster[] alive = GameMapNetwork.Monsters.Where(m => 0 < m.HP).ToArray();
+                Console.WriteLine(string.Format("{0,5:0.00}s player HP {1}, gold {2}, shared monsters alive: {3} (HP {4}), monster packets held: {5}", Time.time,
+                    player.HP, Inventory.Gold, alive.Length, string.Join(", ", alive.Select(m => m.HP)), GameMapNetwork.LeftMonsterCount));
+            }
         }
     }
 
