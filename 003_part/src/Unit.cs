@@ -82,6 +82,7 @@ public class Unit : UnitPhysics, IPoolItem {
     enablePhysics = true;
     isGround = false;
     rigidbody2D.velocity = Vector2.zero;
+    pausedVelocity = null;
   }
 
   public virtual void OnReleasePoolItem() {

@@ -15,7 +15,7 @@ public class UnitPhysics : MonoBehaviour {
   protected Rigidbody2D rigidbody2D;
   protected bool isGround = false;
   // The velocity held while the game is paused, given back on resume.
-  private Vector2? pausedVelocity;
+  protected Vector2? pausedVelocity;
 
   protected virtual void Awake() {
     rigidbody2D = GetComponent<Rigidbody2D>();
