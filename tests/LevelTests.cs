@@ -75,20 +75,22 @@ public class LevelTests
     [Fact]
     public void EscapeShowsOptionAndPausesUntilClosed()
     {
-        Load("1-1");
+        Load("1-2");
         TestScene.Seconds(5);
+        List<Unit> moving = GameMap.FindMonstersRange(Vector3.zero, 99).Where(u => u.GetComponent<Rigidbody2D>().velocity.x != 0).ToList();
+        Unit[] units = { moving.First(u => !(u is FlyingMonster)), moving.First(u => u is FlyingMonster) };
         Input.PressKey(KeyCode.Escape);
         Engine.Frame();
         Assert.True(GameMap.Pause && UI.Find<UIOption>().IsPauseWindow);
         float left = GameMap.LeftTime;
-        Unit walker = GameMap.FindMonstersRange(Vector3.zero, 99).First(u => u.GetComponent<Rigidbody2D>().velocity.x != 0);
-        float x = walker.transform.position.x;
+        float[] xs = units.Select(u => u.transform.position.x).ToArray();
         TestScene.Seconds(1);
-        Assert.Equal((left, x), ((float)GameMap.LeftTime, walker.transform.position.x));
+        Assert.Equal(left, (float)GameMap.LeftTime);
+        Assert.Equal(xs, units.Select(u => u.transform.position.x));
         UI.Close<UIOption>();
         Assert.False(GameMap.Pause || UI.IsShow<UIOption>());
         TestScene.Seconds(1);
-        Assert.True(GameMap.LeftTime < left && walker.transform.position.x != x);
+        Assert.True(GameMap.LeftTime < left && units[0].transform.position.x != xs[0] && units[1].transform.position.x != xs[1]);
     }
 
     [Fact]

@@ -36,6 +36,8 @@ public class Unit : UnitPhysics, IPoolItem {
 
   private float hp;
   private bool dead;
+  // The velocity held while the game is paused, given back on resume.
+  private Vector2? pausedVelocity;
 
   /// <summary>
   /// Reaching zero or below kills the unit once, whoever set it (damage or a network merge).
@@ -82,6 +84,19 @@ public class Unit : UnitPhysics, IPoolItem {
     enablePhysics = true;
     isGround = false;
     rigidbody2D.velocity = Vector2.zero;
+    pausedVelocity = null;
+
+    GameMap.RegistPauseListener(onPause, onResume);
+  }
+
+  void onPause() {
+    pausedVelocity = rigidbody2D.velocity;
+    rigidbody2D.velocity = Vector2.zero;
+  }
+
+  void onResume() {
+    if (pausedVelocity == null) return;
+    rigidbody2D.velocity = pausedVelocity.Value;
     pausedVelocity = null;
   }
 

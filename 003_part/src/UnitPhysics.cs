@@ -14,24 +14,13 @@ public class UnitPhysics : MonoBehaviour {
 
   protected Rigidbody2D rigidbody2D;
   protected bool isGround = false;
-  // The velocity held while the game is paused, given back on resume.
-  protected Vector2? pausedVelocity;
 
   protected virtual void Awake() {
     rigidbody2D = GetComponent<Rigidbody2D>();
   }
 
   protected virtual void FixedUpdate() {
-    if (GameMap.Pause) {
-      pausedVelocity = pausedVelocity ?? rigidbody2D.velocity;
-      rigidbody2D.velocity = Vector2.zero;
-      return;
-    }
-    if (pausedVelocity != null) {
-      rigidbody2D.velocity = pausedVelocity.Value;
-      pausedVelocity = null;
-    }
-    if (!enablePhysics) return;
+    if (GameMap.Pause || !enablePhysics) return;
 
     float deltaTime = Time.fixedDeltaTime;
     Vector2 velocity = rigidbody2D.velocity;
