@@ -25,6 +25,12 @@ public class ItemTests
         Assert.True(item.IsGround && !item.EnableRigidBody);
         Assert.Equal((0f, 0f), (item.velocityX, item.velocityY));
         Assert.InRange(item.transform.position.y, -0.1f, 0.1f);
+        // Falling fast, it rests on the point its ray hit, not at the height its step reached.
+        item = Drop<FieldItem>("FieldItem", 0, 1, -5);
+        item.velocityY = -15;
+        TestScene.Seconds(0.5f);
+        Assert.True(item.IsGround);
+        Assert.Equal(0f, item.transform.position.y, 4);
     }
 
     [Fact]

@@ -98,7 +98,8 @@ public class FieldItemPhysics : MonoBehaviour
                 if (hit.collider != null)
                 {
                     landTrace = true;
-                    rigidbody2D.position = new Vector3(posX, hit.point.y);
+                    posY = hit.point.y;
+                    rigidbody2D.position = new Vector3(posX, posY);
                     rigidbody2D.velocity = new Vector2(rigidbody2D.velocity.x, 0); //착지후 속도는 0
                     _isGround = true;
                     onGround();
@@ -107,7 +108,6 @@ public class FieldItemPhysics : MonoBehaviour
                 else
                 {
                     _isGround = false;
-                    velocityY = velocityY + (deltaTime * Physics2D.gravity.y);
                 }
             }
 
