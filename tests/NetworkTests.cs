@@ -36,6 +36,11 @@ public class NetworkTests
         Assert.Equal(2, GameMapNetwork.LeftMonsterCount);
         TestScene.Seconds(10);
         Assert.Equal((4, 4), (GameMapNetwork.LeftMonsterCount, Sent("cloneMonster").Length));
+        // A monster the peer reports dead leaves the held packets, so the next one spawns.
+        Sync(view, new Packet.Monster { ID = clone.ID, IsDead = true });
+        Assert.Equal(3, GameMapNetwork.LeftMonsterCount);
+        TestScene.Seconds(2.1f);
+        Assert.Equal((4, 5), (GameMapNetwork.LeftMonsterCount, Sent("cloneMonster").Length));
     }
 
     [Fact]

@@ -272,8 +272,8 @@ public class GameMapNetwork : MonoBehaviour {
     // Dead ids are collected first and removed after the loop, so the list being read is not
     // changed during iteration.
     for (int i = 0; i < deadMonsterList.Count; i++) {
-      Packet.Monster m = monsters.list.Find(x => x.ID == deadMonsterList[i]);
-      monsters.list.Remove(m);
+      Packet.Monster m = _monsterPackets.list.Find(x => x.ID == deadMonsterList[i]);
+      _monsterPackets.list.Remove(m);
       killMonsterForce(deadMonsterList[i]);
     }
   }
