@@ -135,6 +135,10 @@ public class UnitTests
         Assert.Equal(5, t.velocity.x);
         TestScene.Seconds(0.95f);
         Assert.Equal(2.5f, t.velocity.x, 3);
+        // With no platform within ten units below, it keeps its height.
+        t = Shoot("Tornado", new Vector3(-6, 12, 0), Vector3.zero, p);
+        TestScene.Seconds(0.5f);
+        Assert.Equal(12f, t.transform.position.y);
     }
 
     [Fact]

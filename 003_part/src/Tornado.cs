@@ -63,8 +63,7 @@ public class Tornado : MagicBall
             // Cast from 10 above down 20 units. It snaps to any platform within 10 of its height
             // and otherwise keeps its height.
             Vector3 p = transform.position;
-            p.y = p.y + 10;
-            RaycastHit2D hit = Physics2D.Raycast(p, -Vector2.up, 20, Layer.PlatformMask);
+            RaycastHit2D hit = Physics2D.Raycast(p + Vector3.up * 10, -Vector2.up, 20, Layer.PlatformMask);
 
             if (hit.collider != null)
             {
