@@ -172,6 +172,18 @@ public class LevelTests
             Assert.False(over > 0 || UI.IsShow<UIGameOver>());
             TestScene.Seconds(0.2f);
             Assert.True(over == 1 && UI.IsShow<UIGameOver>());
+            // Paused when the wait ends, it waits until the game resumes.
+            TestScene.Fresh();
+            TestScene.Map();
+            player = TestScene.Player(0);
+            player.damage(player.HP, null);
+            TestScene.Seconds(1.4f);
+            GameMap.Pause = true;
+            TestScene.Seconds(0.5f);
+            Assert.False(over > 1 || UI.IsShow<UIGameOver>());
+            GameMap.Pause = false;
+            Engine.Frames(2);
+            Assert.True(over == 2 && UI.IsShow<UIGameOver>());
         }
         finally { GameMap.OnGameOver -= onOver; }
     }

@@ -288,7 +288,7 @@ public class GameMap : MonoBehaviour
     {
         yield return new WaitForSeconds(1.5f);
         
-        if(Pause)
+        while(Pause)
         {
             yield return null;
         }   
