@@ -17,28 +17,28 @@ namespace ProtoBuf.Serializers
             // Only the exact type is accepted. A subclass throws instead of losing its extra data.
             if (instance.GetType() != typeof(global::ItemCollectionData))
                 global::ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(global::ItemCollectionData), instance.GetType());
-            global::System.Collections.Generic.Dictionary<int, bool> dic2 = ((global::ItemCollectionData)instance).data;
+            global::System.Collections.Generic.Dictionary<int, bool> data = instance.data;
             // A null dictionary writes no fields, so on reading it cannot be told apart from an
             // empty one.
-            if (dic2 != null)
+            if (data != null)
             {
-                foreach (global::System.Collections.Generic.KeyValuePair<int, bool> item2 in dic2)
+                foreach (global::System.Collections.Generic.KeyValuePair<int, bool> pair in data)
                 {
                     // Each entry is its own length-delimited field 1 that holds the nested pair
                     // message.
                     global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, dest);
                     global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, dest);
-                    Write(item2, dest);
+                    Write(pair, dest);
                     global::ProtoBuf.ProtoWriter.EndSubItem(token, dest);
                 }
             }
         }
         private static global::ItemCollectionData Read(global::ItemCollectionData instance, global::ProtoBuf.ProtoReader source)
         {
-            int num;
-            while ((num = source.ReadFieldHeader()) > 0)
+            int fieldNumber;
+            while ((fieldNumber = source.ReadFieldHeader()) > 0)
             {
-                switch (num)
+                switch (fieldNumber)
                 {
                     case 1:
                         {
@@ -53,23 +53,18 @@ namespace ProtoBuf.Serializers
                             var tmp = value;
                             if (value == null)
                                 value = new global::System.Collections.Generic.Dictionary<int, bool>();
-                            // This is the field number (1). TryReadFieldHeader consumes further
-                            // field-1 headers that follow directly, so a run of entries is read in
-                            // one pass.
-                            var oldLen = source.FieldNumber;
+                            // TryReadFieldHeader consumes further field-1 headers that follow
+                            // directly, so a run of entries is read in one pass.
                             do
                             {
                                 // Add through ICollection goes to Dictionary.Add, so a key that
                                 // occurs twice in the stream, or one already present, throws.
-                                var tmp1 = value;
-                                global::System.Collections.Generic.KeyValuePair<int, bool> x = default(global::System.Collections.Generic.KeyValuePair<int, bool>);
-                                global::System.Collections.Generic.KeyValuePair<int, bool> tmp2 = x;
                                 global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(source);
-                                tmp2 = Read(tmp2, source);
+                                global::System.Collections.Generic.KeyValuePair<int, bool> pair = Read(default(global::System.Collections.Generic.KeyValuePair<int, bool>), source);
                                 global::ProtoBuf.ProtoReader.EndSubItem(token, source);
-                                ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<int, bool>>)tmp1).Add(tmp2);
+                                ((global::System.Collections.Generic.ICollection<global::System.Collections.Generic.KeyValuePair<int, bool>>)value).Add(pair);
                             }
-                            while (source.TryReadFieldHeader(oldLen));
+                            while (source.TryReadFieldHeader(fieldNumber));
                             // An existing dictionary is filled in place, so loaded entries are
                             // added to whatever it already holds. The property is set only when a
                             // new dictionary was created.
@@ -95,23 +90,17 @@ namespace ProtoBuf.Serializers
         }
         private static void Write(global::System.Collections.Generic.KeyValuePair<int, bool> instance, global::ProtoBuf.ProtoWriter dest)
         {
-            {
-            int value = instance.Key;
-                global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
-                global::ProtoBuf.ProtoWriter.WriteInt32(value, dest);
-            }
-            {
-                bool value = instance.Value;
-                global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
-                global::ProtoBuf.ProtoWriter.WriteBoolean(value, dest);
-            }
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
+            global::ProtoBuf.ProtoWriter.WriteInt32(instance.Key, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
+            global::ProtoBuf.ProtoWriter.WriteBoolean(instance.Value, dest);
         }
         private static global::System.Collections.Generic.KeyValuePair<int, bool> Read(global::System.Collections.Generic.KeyValuePair<int, bool> instance, global::ProtoBuf.ProtoReader source)
         {
-            int num;
-            while ((num = source.ReadFieldHeader()) > 0)
+            int fieldNumber;
+            while ((fieldNumber = source.ReadFieldHeader()) > 0)
             {
-                switch (num)
+                switch (fieldNumber)
                 {
                     case 1:
                         // KeyValuePair is immutable, so it is rebuilt for each field while the
