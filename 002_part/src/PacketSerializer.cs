@@ -41,30 +41,25 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
         if ((typeof(Packet.CreatePlayer) != obj.GetType())) {
             ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Packet.CreatePlayer), obj.GetType());
         }
-        int num = obj.Level;
-        if (((int)(num) != 0)) {
+        if (obj.Level != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Level, writer);
         }
-        int num1 = obj.Species;
-        if (((int)(num1) != 0)) {
+        if (obj.Species != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num1, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Species, writer);
         }
-        int num2 = obj.Class;
-        if (((int)(num2) != 0)) {
+        if (obj.Class != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num2, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Class, writer);
         }
-        int num3 = obj.Weapon;
-        if (((int)(num3) != 0)) {
+        if (obj.Weapon != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num3, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Weapon, writer);
         }
-        int num4 = obj.Pet;
-        if (((int)(num4) != 0)) {
+        if (obj.Pet != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num4, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Pet, writer);
         }
     }
     
@@ -151,67 +146,55 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
         if ((typeof(Packet.Monster) != obj.GetType())) {
             ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Packet.Monster), obj.GetType());
         }
-        int num = obj.ID;
-        if (((int)(num) != 0)) {
+        if (obj.ID != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.ID, writer);
         }
-        int num1 = obj.Code;
-        if (((int)(num1) != 0)) {
+        if (obj.Code != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num1, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.Code, writer);
         }
         // -0.0f equals 0 and is dropped, so it arrives as +0. NaN is not equal to 0, so it is
         // written.
-        float num2 = obj.HP;
-        if ((num2 != 0)) {
+        if (obj.HP != 0) {
             // Floats go as four raw bytes: header (3 << 3) | 5 = 0x1D, then the single in
             // little-endian order.
             ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num2, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.HP, writer);
         }
-        float num3 = obj.X;
-        if ((num3 != 0)) {
+        if (obj.X != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num3, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.X, writer);
         }
-        float num4 = obj.Y;
-        if ((num4 != 0)) {
+        if (obj.Y != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num4, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.Y, writer);
         }
-        int num5 = obj.TargetPlayerID;
-        if (((int)(num5) != 0)) {
+        if (obj.TargetPlayerID != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num5, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.TargetPlayerID, writer);
         }
         // Only true is ever sent. An absent field 7 means not dead.
-        bool flag = obj.IsDead;
-        if (flag) {
+        if (obj.IsDead) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(7, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteBoolean(flag, writer);
+            ProtoBuf.ProtoWriter.WriteBoolean(obj.IsDead, writer);
         }
-        int num6 = obj.DeathByPlayerID;
-        if (((int)(num6) != 0)) {
+        if (obj.DeathByPlayerID != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(8, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num6, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.DeathByPlayerID, writer);
         }
-        float num7 = obj.VelocityX;
-        if ((num7 != 0)) {
+        if (obj.VelocityX != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(9, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num7, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.VelocityX, writer);
         }
-        float num8 = obj.VelocityY;
-        if ((num8 != 0)) {
+        if (obj.VelocityY != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(10, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num8, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.VelocityY, writer);
         }
         System.Collections.Generic.List<Packet.MonsterTakenDamage> list = obj.TakenDamage;
         // A null list and an empty list both write nothing, so the reader cannot tell them apart.
         if ((list != null)) {
-            System.Collections.Generic.List<Packet.MonsterTakenDamage>.Enumerator en = list.GetEnumerator();
-            while (en.MoveNext()) {
-                Packet.MonsterTakenDamage subValue = en.Current;
+            foreach (Packet.MonsterTakenDamage subValue in list) {
                 // Each entry is its own field 11 with a length-delimited wire type: header (11 <<
                 // 3) | 2 = 0x5A.
                 ProtoBuf.ProtoWriter.WriteFieldHeader(11, ProtoBuf.WireType.String, writer);
@@ -337,17 +320,15 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
                                                         // Consumes consecutive field 11 entries in one pass.
                                                         // Entries split by other fields come back through
                                                         // the outer loop and are appended to the same list.
-                                                        int num = reader.FieldNumber;
                                                         do {
-                                                            System.Collections.Generic.List<Packet.MonsterTakenDamage> listValueOfAdd = list;
                                                             ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
                                                             // Passing null makes each entry a new instance, not
                                                             // a merge into an existing one.
                                                             Packet.MonsterTakenDamage subValue = PacketSerializer.Read(((Packet.MonsterTakenDamage)(null)), reader);
                                                             ProtoBuf.ProtoReader.EndSubItem(token, reader);
-                                                            listValueOfAdd.Add(subValue);
+                                                            list.Add(subValue);
                                                         }
-                                                        while (reader.TryReadFieldHeader(num));
+                                                        while (reader.TryReadFieldHeader(fieldNumber));
                                                         // The property is set only when a new list was
                                                         // created here. An existing list was filled in
                                                         // place.
@@ -390,9 +371,7 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
         }
         System.Collections.Generic.List<Packet.Monster> list = obj.list;
         if ((list != null)) {
-            System.Collections.Generic.List<Packet.Monster>.Enumerator en = list.GetEnumerator();
-            while (en.MoveNext()) {
-                Packet.Monster subValue = en.Current;
+            foreach (Packet.Monster subValue in list) {
                 ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.String, writer);
                 ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(subValue, writer);
                 PacketSerializer.Write(subValue, writer);
@@ -421,17 +400,15 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
                 }
                 // Keeps reading while the next header is again field 1. Any other field ends the
                 // batch.
-                int num = reader.FieldNumber;
                 do {
-                    System.Collections.Generic.List<Packet.Monster> listValueOfAdd = list;
                     ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
                     // Each monster is read into a new instance through the Monster reader,
                     // including its own TakenDamage entries.
                     Packet.Monster subValue = PacketSerializer.Read(((Packet.Monster)(null)), reader);
                     ProtoBuf.ProtoReader.EndSubItem(token, reader);
-                    listValueOfAdd.Add(subValue);
+                    list.Add(subValue);
                 }
-                while (reader.TryReadFieldHeader(num));
+                while (reader.TryReadFieldHeader(fieldNumber));
                 if (((list0 != list)
                             && (list != null))) {
                     obj.list = list;
@@ -459,20 +436,17 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
         if ((typeof(Packet.Object) != obj.GetType())) {
             ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Packet.Object), obj.GetType());
         }
-        int num = obj.ID;
-        if (((int)(num) != 0)) {
+        if (obj.ID != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.ID, writer);
         }
-        float num1 = obj.X;
-        if ((num1 != 0)) {
+        if (obj.X != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num1, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.X, writer);
         }
-        float num2 = obj.Y;
-        if ((num2 != 0)) {
+        if (obj.Y != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num2, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.Y, writer);
         }
     }
     
@@ -532,15 +506,13 @@ public sealed class PacketSerializer : ProtoBuf.Meta.TypeModel {
         if ((typeof(Packet.MonsterTakenDamage) != obj.GetType())) {
             ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Packet.MonsterTakenDamage), obj.GetType());
         }
-        int num = obj.PlayerID;
-        if (((int)(num) != 0)) {
+        if (obj.PlayerID != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(num, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(obj.PlayerID, writer);
         }
-        float num1 = obj.TotalDamage;
-        if ((num1 != 0)) {
+        if (obj.TotalDamage != 0) {
             ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Fixed32, writer);
-            ProtoBuf.ProtoWriter.WriteSingle(num1, writer);
+            ProtoBuf.ProtoWriter.WriteSingle(obj.TotalDamage, writer);
         }
     }
     
