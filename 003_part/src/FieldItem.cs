@@ -30,8 +30,8 @@ public class FieldItem : FieldItemBase
             {
                 sprite.SetSprite(spriteId);
                 // Offset equals sprite height / 80 / 2, so a height of 160 lifts it by 1.
-                var size = sprite.GetSize().y / 80f / 2f;
-                sprite.transform.localPosition = new Vector3(0, size, 0);
+                var offsetY = sprite.GetSize().y / 80f / 2f;
+                sprite.transform.localPosition = new Vector3(0, offsetY, 0);
             }
 
             Item.Data data = Code.GetData();

@@ -222,17 +222,17 @@ public class GameMapNetwork : MonoBehaviour {
       if (monster != null) {
 
         for (int j = 0; j < otherMonster.TakenDamage.Count; j++) {
-          Packet.MonsterTakenDamage otherDamageList = otherMonster.TakenDamage[j];
-          if (otherDamageList.PlayerID == PhotonNetwork.player.ID) continue;
+          Packet.MonsterTakenDamage otherDamage = otherMonster.TakenDamage[j];
+          if (otherDamage.PlayerID == PhotonNetwork.player.ID) continue;
 
-          Packet.MonsterTakenDamage localDamageList = monster.TakenDamage.Find(x => x.PlayerID == otherDamageList.PlayerID);
-          if (localDamageList == null) {
-            localDamageList = monster.AddTakenDamage(otherDamageList.PlayerID, 0f);
+          Packet.MonsterTakenDamage localDamage = monster.TakenDamage.Find(x => x.PlayerID == otherDamage.PlayerID);
+          if (localDamage == null) {
+            localDamage = monster.AddTakenDamage(otherDamage.PlayerID, 0f);
           }
 
           // The other side's running total replaces the local value instead of being added to it,
           // so receiving the same packet twice does not count damage twice.
-          localDamageList.TotalDamage = otherDamageList.TotalDamage;
+          localDamage.TotalDamage = otherDamage.TotalDamage;
         }
 
         float totalDamage = 0f;
