@@ -95,7 +95,7 @@ public class GameMap : MonoBehaviour
 
     void onCompleteLevel()
     {
-        LevelManager.SetScore((int)Level, Score);
+        LevelManager.SetScore(Level, Score);
 
         UserData.SaveAll();
 
@@ -330,7 +330,6 @@ public class GameMap : MonoBehaviour
         _AllMonstersDequedFromQ = false;
 
         int waveCount = waves.Count;
-        float waveTime = waves.WaveTime;
         while (true)
         {
             yield return new WaitForSeconds(0.1f);
@@ -346,13 +345,11 @@ public class GameMap : MonoBehaviour
                 if (_AllMonstersDequedFromQ && _AllMonstersEnquedToQ)
                 {
                     bool isAllDead = true;
-                    int aliveCount=0;
                     for (int i = 0; i < monsterList.Count; ++i)
                     {
                         if (monsterList[i].HP > 0)
                         {
                             isAllDead = false;
-                            aliveCount ++;
                         }
                     }
 
@@ -377,7 +374,6 @@ public class GameMap : MonoBehaviour
                             // which spin while their flag is true. They then start on the new
                             // Wave.
                             _AllMonstersDequedFromQ = _AllMonstersEnquedToQ = false;
-                            waveTime = waves.WaveTime;
                             onCompleteWave();
                         }
 
@@ -398,15 +394,15 @@ public class GameMap : MonoBehaviour
         while (true)
         {
             // Converts the 1-based Wave to a 0-based index into waves.
-            int level = Wave - 1;
-            int count = waves[level].Count;
+            int waveIndex = Wave - 1;
+            int count = waves[waveIndex].Count;
 
             // The flag stays true only if no entry in this wave has anything left to spawn. The
             // coroutine then parks until coUpdateWave lowers it.
             _AllMonstersEnquedToQ = true;
             for (int mon = 0; mon < count; ++mon)
             {
-                if (waves[level][mon].GenCount > 0)
+                if (waves[waveIndex][mon].GenCount > 0)
                 {
                     _AllMonstersEnquedToQ = false;
                     break;
@@ -430,7 +426,7 @@ public class GameMap : MonoBehaviour
                 // 지금 웨이브에 있는 몬스터들 한마리씩 소환
                 for (int i = 0; i < count; ++i)
                 {
-                    WorldInfo.MonsterGenInfo mon = waves[level][i];
+                    WorldInfo.MonsterGenInfo mon = waves[waveIndex][i];
 
                     if (mon.GenCount <= 0)
                     {
@@ -605,7 +601,7 @@ public class GameMap : MonoBehaviour
     {
         get
         {
-            float percent = (float)LeftTime / (float)PerfectTime;
+            float percent = LeftTime / PerfectTime;
             // The star rating comes from the fraction of time left. For example, with PerfectTime
             // 90, 50 seconds left (0.55) gives 3 stars and 20 left gives 2. Once the timer has
             // reached zero or below it gives 1.
@@ -675,7 +671,6 @@ public class GameMap : MonoBehaviour
         {
             if (monsterList[i].HP > 0)
             {
-                Vector3 direction = pos.x < monsterList[i].transform.position.x ? Vector3.right : Vector3.left;
                 float distance = 0;
                 if(onlyX)
                 {

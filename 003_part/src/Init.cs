@@ -9,10 +9,6 @@ public class Init : MonoBehaviour
     static bool _inited;
     static bool _networked;
 
-    public Init()
-    {
-    }
-
     void Awake()
     {
         if (!_inited)

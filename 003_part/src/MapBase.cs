@@ -107,7 +107,6 @@ public class MapBase : MonoBehaviour, IPoolItem {
     int dir = MathUtil.random(0, 100) < 50 ? -1 : 1;
     float retouch = MathUtil.random(0.7f, 1f);
 
-    Vector3 ap = transform.localPosition;
     // The shake is three steps of 0 → -a → +a → 0, taking 4×time in all. All steps share the
     // gameObject id, so they can be killed together.
     DOTween.To(
@@ -144,7 +143,6 @@ public class MapBase : MonoBehaviour, IPoolItem {
     int dir = MathUtil.random(0, 100) < 50 ? -1 : 1;
     float retouch = MathUtil.random(0.7f, 1f);
 
-    Vector3 ap = transform.localPosition;
     DOTween.To(
       x => {
         shakeYValue = x;
