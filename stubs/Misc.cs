@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt) and the device: log, screen, application, camera, and
-// particle and audio components that draw and play nothing. Also the namespace UnityEngine.Networking and
-// the analytics service UnityEngine.Cloud.Analytics, which does nothing.
+// particle and audio components that draw and play nothing. Also the analytics service
+// UnityEngine.Cloud.Analytics, which does nothing.
 using System;
 using System.IO;
 using System.Linq;
@@ -58,10 +58,6 @@ namespace UnityEngine {
     public void Play() { }
     public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
   }
-}
-
-namespace UnityEngine.Networking {
-  public static class NetworkingPlaceholder { }
 }
 
 namespace UnityEngine.Cloud.Analytics {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
-using ObjectId = System.Int64;
 using DG.Tweening;
 
 /// <summary>
